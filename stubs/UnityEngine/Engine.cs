@@ -48,7 +48,7 @@ namespace UnityEngine
 				foreach (var due in invokes.Where(i => i.time <= Time.time).ToList())
 				{
 					invokes.Remove(due);
-					if (due.script != null)
+					if (Live(due.script))
 					{
 						Call(due.script, due.method);
 					}
