@@ -194,7 +194,7 @@ public class Building : MonoBehaviour
         destructionSpeed = dist / destructionTime;
         destroyed = true;
 
-        if (audio != null && collapse != null && !audio.isPlaying)
+        if (audio != null && collapse != null)
         {
             audio.clip = collapse;
             audio.Play();

@@ -114,7 +114,7 @@ public class CrazyBall : MonoBehaviour
 		}
 		else if (colHit.tag == "EffectTrigger")
 		{
-			if (audio != null && audio.clip != null)
+			if (audio != null && hitPickupSound != null)
 			{
 				audio.clip = hitPickupSound;
 				audio.Play();
@@ -223,6 +223,8 @@ public class CrazyBall : MonoBehaviour
 	private void MegaBall()
 	{
 		transform.localScale = originalScale * megaBallMultiplier;
+		// Undoes MicroBall's enlarged radius, which would otherwise grow with the mega scale.
+		GetComponent<SphereCollider>().radius = 0.5f;
 		if (megaBallFX != null)
 		{
 			GameObject persistentSound = (GameObject)Instantiate(Resources.Load("PersistentSound"));
@@ -276,6 +278,11 @@ public class CrazyBall : MonoBehaviour
 			if (transform.localScale.magnitude > originalScale.magnitude || transform.localScale.magnitude < originalScale.magnitude)
 			{
 				ball.originalScale = originalScale;
+			}
+			// Instantiate copies the effect but not its pending reset, so the clone gets a full timer of its own.
+			if (IsInvoking("NormalBall"))
+			{
+				ball.Invoke("NormalBall", collider.material == fastMat ? fastDuration : (transform.localScale.magnitude > originalScale.magnitude ? megaBallTimer : microBallTimer));
 			}
 			ball.rigidbody.velocity = rigidbody.velocity;
 		}

@@ -106,14 +106,19 @@ public class SceneTests
 		Assert.Equal(scale, ball.transform.localScale);
 		ball.SendMessage("MicroBall");
 		Assert.Equal((scale / 2.5f, 1.25f), (ball.transform.localScale, ball.GetComponent<SphereCollider>().radius));
+		ball.SendMessage("MegaBall");
+		Assert.Equal(0.5f, ball.GetComponent<SphereCollider>().radius);
 		Engine.Run(10.1f);
 		Assert.Equal((scale, 0.5f), (ball.transform.localScale, ball.GetComponent<SphereCollider>().radius));
 		ball.SendMessage("FastBall");
 		Assert.Equal("Fast", ball.GetComponent<Collider>().material.name);
 		Engine.Run(3.1f);
 		Assert.Equal("Normal", ball.GetComponent<Collider>().material.name);
+		ball.SendMessage("MegaBall");
 		ball.SendMessage("MultiBall");
 		Assert.Equal(4, Balls);
+		Engine.Run(10.1f);
+		Assert.All(GameObject.FindGameObjectsWithTag("Ball"), each => Assert.Equal(scale, each.transform.localScale));
 	}
 
 	[Fact]
