@@ -74,7 +74,8 @@ public class CrazyBall : MonoBehaviour
 	private void Start()
 	{
 		if (possibleEffects == null)
-		{			possibleEffects = new List<string>()
+		{
+			possibleEffects = new List<string>()
 			{
 				"MegaBall",
 				"MicroBall",

@@ -22,8 +22,7 @@ public static class Extensions
 	public static bool IsValueEqualTo(this Color color, Color target, float episilon)
 	{
 		// True only when all four channels differ by at most episilon.
-		bool result = (Mathf.Abs(color.r - target.r) <= episilon && Mathf.Abs(color.g - target.g) <= episilon && Mathf.Abs(color.b - target.b) <= episilon && Mathf.Abs(color.a - target.a) <= episilon);
-		return result;
+		return Mathf.Abs(color.r - target.r) <= episilon && Mathf.Abs(color.g - target.g) <= episilon && Mathf.Abs(color.b - target.b) <= episilon && Mathf.Abs(color.a - target.a) <= episilon;
 	}
 	
 	public static Color MoveTowards(this Color color, Color target, float t)
