@@ -142,8 +142,8 @@ public class Building : MonoBehaviour
 
     void OnCollisionEnter(Collision colHit)
     {
-        // Only balls with hit points left after rising count; the ball needs a CrazyBall
-        // component.
+        // Only balls count, once the building has risen and while it has hit points left; the
+        // ball needs a CrazyBall component.
         if (colHit.gameObject.tag == "Ball"
             && hitPoints > 0
             && !rising)

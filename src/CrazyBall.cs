@@ -159,8 +159,8 @@ public class CrazyBall : MonoBehaviour
 		{
 			return;
 		}
-		// Throws if no entry matches playerID, because Find returns null and PlayerMat is then
-		// read from it.
+		// Throws if no entry matches playerID, because Find then returns an empty entry whose
+		// light is null.
 		PlayerColors currentColors = playerColors.Find(pc => pc.PlayerID == playerID);
 		renderer.material = currentColors.PlayerMat;
 		if (currentLight != null)
