@@ -280,7 +280,8 @@ public class CrazyBall : MonoBehaviour
 			{
 				ball.originalScale = originalScale;
 			}
-			// Instantiate copies the effect but not its pending reset, so the clone gets a full timer of its own.
+			// Instantiate copies the effect but not its pending reset, so the clone gets a full timer
+			// of its own.
 			if (IsInvoking("NormalBall"))
 			{
 				ball.Invoke("NormalBall", collider.material == fastMat ? fastDuration : (transform.localScale.magnitude > originalScale.magnitude ? megaBallTimer : microBallTimer));
